@@ -1,0 +1,97 @@
+using OpenTK;
+using System;
+using Engine.Rendering;
+using Engine.Scripting;
+using OpenTK.Graphics.OpenGL;
+using StbImageSharp;
+using OpenTK.Input;
+using Engine.GUI;
+using Engine.GUI.Objects;
+
+
+
+
+namespace Engine;
+
+/// <summary>
+/// Single game window that owns the Workspace and drives update and render each frame; the
+/// constructor publishes itself as Instance.
+/// </summary>
+public class Core : GameWindow
+{
+    public static Core Instance { get; private set; } = null!;
+    public readonly int WindowWidth;
+    public readonly int WindowHeight;
+    public Workspace Workspace { get; private set; } = null!;
+    private bool _initialized = false;
+
+    public Core(int width, int height, string title) : base(width, height, GraphicsMode.Default, title)
+    {
+        Instance = this;
+        WindowWidth = width;
+        WindowHeight = height;
+
+        // Workspace must exist before UiSystem.Initialize, which keeps the reference it is given.
+        Workspace = new Workspace(width, height);
+        UiSystem.Initialize(Workspace);
+
+    }
+
+    protected override void OnLoad(EventArgs e)
+    {
+        base.OnLoad(e);
+        _initialized = true;
+        
+    }
+
+    protected override void OnUpdateFrame(FrameEventArgs e)
+    {
+        // Updates arriving before OnLoad are skipped so nothing runs ahead of window setup.
+        if (!_initialized) return;
+
+        base.OnUpdateFrame(e);
+
+        // UI is updated and rendered during the update pass, before camera and world updates.
+        UiSystem.Instance?.UpdateAndRender((float)e.Time); 
+        if (Workspace?.MainCamera != null)
+        {
+            Workspace.MainCamera.Update((float)e.Time);
+        }
+        // World.Update runs here and again inside Workspace.Update, so world time advances twice
+        // per frame.
+        Workspace?.World.Update((float)e.Time);
+        Workspace?.Update((float)e.Time);
+
+
+
+    }
+
+    protected override void OnRenderFrame(FrameEventArgs e)
+    {
+
+        base.OnRenderFrame(e);
+
+
+        if (Workspace?.MainCamera != null)
+        {
+            Workspace.MainCamera.Render(); 
+        }
+
+
+        Workspace?.RenderWorld();
+    }
+
+
+
+    protected override void OnResize(EventArgs e)
+    {
+        base.OnResize(e);
+    }
+
+    protected override void OnClosed(EventArgs e)
+    {
+        base.OnClosed(e);
+
+
+    }
+}

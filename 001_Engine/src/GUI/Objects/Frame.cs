@@ -1,0 +1,73 @@
+using OpenTK.Graphics.OpenGL;
+using OpenTK;
+using System.Drawing;
+using Engine.Rendering.Graphic;
+using Engine.Scripting;
+
+namespace Engine.GUI.Objects
+{
+    /// <summary>
+    /// Represents a blank frame object for GUI elements.
+    /// </summary>
+    public class Frame : Component
+    {
+        public Vector2 Position { get; set; }
+        public Vector2 Size { get; set; }
+        public Texture2D? BackgroundImage { get; set; }
+        public Texture2D? BorderImage { get; set; }
+        public string Name { get; set; } = "Frame";
+        public bool Visible { get; set; } = true;
+        public int Layer { get; set; } = 1;
+        public Color? BorderColor { get; set; } = Color.White;
+
+        public Frame(string name, Vector2 position, Vector2 size)
+        {
+            Name = name;
+            Position = position;
+            Size = size;
+        }
+
+        public Frame(Texture2D backgroundImage, Vector2 position, Vector2 size)
+            : this("Frame", position, size)
+        {
+            BackgroundImage = backgroundImage;
+        }
+
+        public override void Update(float deltaTime)
+        {
+        }
+
+        /// <summary>
+        /// Renders the Frame using OpenGL.
+        /// </summary>
+        public void Render()
+        {
+            // A hidden frame leaves the scissor and color state untouched.
+            if (!Visible) return;
+            // Position and size are truncated to whole pixels, so fractional values shrink the
+            // clip area toward the origin.
+            Rectangle scissor = new Rectangle((int)Position.X, (int)Position.Y, (int)Size.X, (int)Size.Y);
+            // GL's scissor origin is the window's bottom-left, while Position is measured from the
+            // top, so Y is flipped. Example: window height 600, Y 100, height 50 gives a scissor Y
+            // of 450.
+            GL.Scissor(scissor.X, Core.Instance.WindowHeight - scissor.Y - scissor.Height, scissor.Width, scissor.Height);
+            GL.ColorMask(true, true, true, true);
+            if (BorderImage != null)
+            {
+                GL.Color3(Color.White);  // Reset color to white
+            }
+            else if (BackgroundImage != null)
+            {
+                GL.Color3(Color.White);  // Reset color to white
+            }
+            else
+            {
+                // A null BorderColor falls back to white, so a frame without textures always draws
+                // a filled quad.
+                GL.Color3(BorderColor ?? Color.White);  // Set the color for the quad
+                GL.DrawArrays(PrimitiveType.Quads, 0, 4);  // Draw the quad
+            }
+        }
+
+    }
+}
