@@ -2,6 +2,7 @@ using OpenTK;
 using System;
 using Engine.Rendering;
 using Engine.Scripting;
+using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using StbImageSharp;
 using OpenTK.Input;
