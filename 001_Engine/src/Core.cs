@@ -50,17 +50,14 @@ public class Core : GameWindow
         // Updates arriving before OnLoad are skipped so nothing runs ahead of window setup.
         if (!_initialized) return;
 
+        // Input is polled first, so handlers and queries see this update's state.
+        Input.Update();
         base.OnUpdateFrame(e);
 
-        // UI is updated and rendered during the update pass, before camera and world updates.
-        UiSystem.Instance?.UpdateAndRender((float)e.Time); 
         if (Workspace?.MainCamera != null)
         {
             Workspace.MainCamera.Update((float)e.Time);
         }
-        // World.Update runs here and again inside Workspace.Update, so world time advances twice
-        // per frame.
-        Workspace?.World.Update((float)e.Time);
         Workspace?.Update((float)e.Time);
 
 
@@ -69,9 +66,12 @@ public class Core : GameWindow
 
     protected override void OnRenderFrame(FrameEventArgs e)
     {
-
+        GL.Clear(ClearBufferMask.ColorBufferBit);
         base.OnRenderFrame(e);
 
+        // UI is updated and rendered in the render pass, before camera and world, so objects
+        // appear over it.
+        UiSystem.Instance?.UpdateAndRender((float)e.Time);
 
         if (Workspace?.MainCamera != null)
         {
@@ -80,6 +80,7 @@ public class Core : GameWindow
 
 
         Workspace?.RenderWorld();
+        SwapBuffers();
     }
 
 

@@ -2,6 +2,7 @@ using OpenTK;
 using OpenTK.Input;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 
 namespace Engine;
@@ -28,8 +29,9 @@ public static class Input
         _previousKeyboard = _currentKeyboard;
         _currentKeyboard = Keyboard.GetState();
 
-        // Trigger handlers based on edge detection
-        foreach (var key in Enum.GetValues<Key>())
+        // Trigger handlers based on edge detection; aliased names share a value, so each value is
+        // visited once.
+        foreach (var key in Enum.GetValues<Key>().Distinct())
         {
             // Down fires only on the poll where the key changes from up to down, so a held key
             // raises one event.
