@@ -41,6 +41,11 @@ public class Core : GameWindow
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);
+        // One quad over the whole window, -1..1, that Frame draws inside its scissor rectangle.
+        GL.BindBuffer(BufferTarget.ArrayBuffer, GL.GenBuffer());
+        GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(8 * sizeof(float)), new float[] { -1, -1, 1, -1, 1, 1, -1, 1 }, BufferUsageHint.StaticDraw);
+        GL.EnableClientState(ArrayCap.VertexArray);
+        GL.VertexPointer(2, VertexPointerType.Float, 0, 0);
         _initialized = true;
         
     }

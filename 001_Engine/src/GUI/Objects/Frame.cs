@@ -9,20 +9,20 @@ namespace Engine.GUI.Objects
     /// <summary>
     /// Represents a blank frame object for GUI elements.
     /// </summary>
-    public class Frame : Component
+    public class Frame : UiElement
     {
         public Vector2 Position { get; set; }
         public Vector2 Size { get; set; }
         public Texture2D? BackgroundImage { get; set; }
         public Texture2D? BorderImage { get; set; }
         public string Name { get; set; } = "Frame";
-        public bool Visible { get; set; } = true;
         public int Layer { get; set; } = 1;
         public Color? BorderColor { get; set; } = Color.White;
 
         public Frame(string name, Vector2 position, Vector2 size)
         {
             Name = name;
+            Visible = true;
             Position = position;
             Size = size;
         }
@@ -40,7 +40,7 @@ namespace Engine.GUI.Objects
         /// <summary>
         /// Renders the Frame using OpenGL.
         /// </summary>
-        public void Render()
+        public override void Render()
         {
             // A hidden frame leaves the scissor and color state untouched.
             if (!Visible) return;
@@ -50,6 +50,7 @@ namespace Engine.GUI.Objects
             // GL's scissor origin is the window's bottom-left, while Position is measured from the
             // top, so Y is flipped. Example: window height 600, Y 100, height 50 gives a scissor Y
             // of 450.
+            GL.Enable(EnableCap.ScissorTest);
             GL.Scissor(scissor.X, Core.Instance.WindowHeight - scissor.Y - scissor.Height, scissor.Width, scissor.Height);
             GL.ColorMask(true, true, true, true);
             if (BorderImage != null)
@@ -67,6 +68,8 @@ namespace Engine.GUI.Objects
                 GL.Color3(BorderColor ?? Color.White);  // Set the color for the quad
                 GL.DrawArrays(PrimitiveType.Quads, 0, 4);  // Draw the quad
             }
+            // Disabled again so the next clear covers the whole window.
+            GL.Disable(EnableCap.ScissorTest);
         }
 
     }
