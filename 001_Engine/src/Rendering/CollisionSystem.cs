@@ -36,9 +36,7 @@ public class CollisionSystem
                 var b = objects[j];
                 if (b.Hitbox == null || !b.CanCollide) continue;
 
-                // A pair is skipped when either side is PassThrough, so pass-through objects get
-                // no callbacks either.
-                if ((a.PassThrough || b.PassThrough) || !Collision.Intersects(a.Hitbox, b.Hitbox)) continue;
+                if (!Collision.Intersects(a.Hitbox, b.Hitbox)) continue;
                 collisions.Add((a, b));
             }
         }
@@ -54,7 +52,8 @@ public class CollisionSystem
             a.OnCollisionExit(b);
             b.OnCollisionExit(a);
 
-            ResolveCollision(a, b);
+            // A pair with a PassThrough side gets its callbacks but is not pushed apart.
+            if (!a.PassThrough && !b.PassThrough) ResolveCollision(a, b);
         }
     }
 
@@ -78,16 +77,17 @@ public class CollisionSystem
             float overlapX = Math.Min(aMaxX, bMaxX) - Math.Max(aMinX, bMinX);
             float overlapY = Math.Min(aMaxY, bMaxY) - Math.Max(aMinY, bMinY);
 
-            // Pushes along the axis with the smaller overlap, each object moving half of it.
+            // Pushes along the axis with the smaller overlap, each object moving half of it away
+            // from the other.
             if (Math.Abs(overlapX) < Math.Abs(overlapY))
             {
-                offset = new Vector2(overlapX, 0);
+                offset = new Vector2(ra.Position.X < rb.Position.X ? -overlapX : overlapX, 0);
                 a.Position += offset * 0.5f;
                 b.Position -= offset * 0.5f;
             }
             else
             {
-                offset = new Vector2(0, overlapY);
+                offset = new Vector2(0, ra.Position.Y < rb.Position.Y ? -overlapY : overlapY);
                 a.Position += offset * 0.5f;
                 b.Position -= offset * 0.5f;
             }
@@ -128,6 +128,11 @@ public class CollisionSystem
                 a.Position += dir * 0.5f;
                 b.Position -= dir * 0.5f;
             }
+        }
+        else if (a.Hitbox is BoxHitbox && b.Hitbox is CircleHitbox)
+        {
+            // A box before a circle is resolved as the circle-box pair.
+            ResolveCollision(b, a);
         }
     }
 }

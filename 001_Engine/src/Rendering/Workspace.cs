@@ -42,6 +42,10 @@ public class Workspace
             gameObject.Update(deltaTime);
         }
 
+        // Made anew from the objects held now, since the system copies its list.
+        CollisionSystem = new CollisionSystem(GameObjects);
+        CollisionSystem.Update();
+
     }
 
 
