@@ -36,7 +36,7 @@ public class CoreTests
         Input.RegisterOnMouseDown(b => mouse.Add("down " + b));
         Input.RegisterOnMouseUp(b => mouse.Add("up " + b));
 
-        Loop.Run(16, onUpdate: (n, _) =>
+        Loop.Run(18, onUpdate: (n, _) =>
         {
             switch (n)
             {
@@ -45,7 +45,7 @@ public class CoreTests
                 case 7: Loop.Xdotool("keydown Shift_L"); break;
                 case 9: Loop.Xdotool("keyup Shift_L"); break;
                 case 11: Loop.Xdotool("mousemove 400 300 mousedown 1"); break;
-                case 13: held.Add(Input.IsMouseButtonDown(MouseButton.Left)); Loop.Xdotool("mouseup 1"); break;
+                case 14: held.Add(Input.IsMouseButtonDown(MouseButton.Left)); Loop.Xdotool("mouseup 1"); break;
             }
         });
 

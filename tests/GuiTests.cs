@@ -1,32 +1,55 @@
-using System.Collections.Generic;
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Drawing;
 using Engine.GUI;
 using Engine.GUI.Objects;
 using OpenTK;
-using OpenTK.Graphics.OpenGL;
 using Xunit;
 
 namespace Engine.Tests;
 
 public class GuiTests
 {
+    [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+    [DllImport("libX11")] private static extern IntPtr XGetImage(IntPtr display, IntPtr window, int x, int y, uint width, uint height, ulong planes, int format);
+    [DllImport("libX11")] private static extern ulong XGetPixel(IntPtr image, int x, int y);
+    [DllImport("libX11")] private static extern int XDestroyImage(IntPtr image);
+    private static readonly IntPtr Display = XOpenDisplay(IntPtr.Zero);
+
     /// <summary>
-    /// Reads window pixels, measured from the top-left, off the frame last shown, which the back
-    /// buffer still holds after the swap under Xvfb's Mesa.
+    /// Reads pixels, measured from the window's top-left, off what the X server shows of the
+    /// window, as 0xRRGGBB.
     /// </summary>
     private static int[] Pixels(params (int X, int Y)[] points)
     {
-        var colors = new List<int>();
-        foreach (var (x, y) in points)
-        {
-            var rgba = new byte[4];
-            GL.ReadPixels(x, 599 - y, 1, 1, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, rgba);
-            colors.Add(Color.FromArgb(rgba[0], rgba[1], rgba[2]).ToArgb());
-        }
-        return colors.ToArray();
+        var image = XGetImage(Display, Core.Instance.WindowInfo.Handle, 0, 0, 800, 600, ulong.MaxValue, 2);
+        var colors = points.Select(p => (int)XGetPixel(image, p.X, p.Y)).ToArray();
+        XDestroyImage(image);
+        return colors;
     }
 
-    private static readonly int Red = Color.Red.ToArgb(), White = Color.White.ToArgb(), Blue = Color.Blue.ToArgb(), Black = Color.Black.ToArgb();
+    /// <summary>
+    /// Runs a Core and calls each step at the first update after a frame has been shown since the
+    /// step before; updates can follow each other with no render between them.
+    /// </summary>
+    private static void RunSteps(Action<Core> setup, params Action[] steps)
+    {
+        int renders = 0, step = 0;
+        Loop.Run(30, setup: core =>
+        {
+            core.RenderFrame += (_, _) => renders++;
+            setup(core);
+        }, onUpdate: (_, _) =>
+        {
+            if (step == steps.Length || renders == 0) return;
+            steps[step++]();
+            renders = 0;
+        });
+        Assert.Equal(steps.Length, step);
+    }
+
+    private const int Red = 0xFF0000, White = 0xFFFFFF, Blue = 0x0000FF, Black = 0;
 
     [Fact]
     public void FramesDrawTheirRectangleUntilRemoved()
@@ -35,23 +58,19 @@ public class GuiTests
         var white = new Frame("b", new Vector2(400, 300), new Vector2(20, 20)) { BorderColor = null };
         var blue = new Frame("c", new Vector2(600, 400), new Vector2(20, 20)) { BorderColor = Color.Blue };
         int[] shown = [], removed = [];
-        Loop.Run(5, setup: core =>
+        RunSteps(core =>
         {
             UiSystem.Instance!.AddElement(red);
             UiSystem.Instance.AddElement(red);
             UiSystem.Instance.AddElement(white);
             core.Workspace.Add(blue);
-        }, onUpdate: (n, _) =>
+        }, () =>
         {
-            if (n == 2)
-            {
-                shown = Pixels((100, 100), (299, 149), (99, 100), (300, 100), (100, 150), (405, 305), (605, 405));
-                UiSystem.Instance!.RemoveElement(red);
-                UiSystem.Instance.RemoveElement(white);
-                Core.Instance.Workspace.Remove(blue);
-            }
-            if (n == 4) removed = Pixels((100, 100), (405, 305), (605, 405));
-        });
+            shown = Pixels((100, 100), (299, 149), (99, 100), (300, 100), (100, 150), (405, 305), (605, 405));
+            UiSystem.Instance!.RemoveElement(red);
+            UiSystem.Instance.RemoveElement(white);
+            Core.Instance.Workspace.Remove(blue);
+        }, () => removed = Pixels((100, 100), (405, 305), (605, 405)));
 
         Assert.Equal(new[] { Red, Red, Black, Black, Black, White, Blue }, shown);
         Assert.Equal(new[] { Black, Black, Black }, removed);
@@ -63,19 +82,15 @@ public class GuiTests
         var ui = new Frame("ui", new Vector2(100, 100), new Vector2(20, 20));
         var world = new Frame("world", new Vector2(200, 200), new Vector2(20, 20));
         int[] shown = [], hidden = [];
-        Loop.Run(5, setup: core =>
+        RunSteps(core =>
         {
             UiSystem.Instance!.AddElement(ui);
             core.Workspace.Add(world);
-        }, onUpdate: (n, _) =>
+        }, () =>
         {
-            if (n == 2)
-            {
-                shown = Pixels((105, 105), (205, 205));
-                ui.Visible = world.Visible = false;
-            }
-            if (n == 4) hidden = Pixels((105, 105), (205, 205));
-        });
+            shown = Pixels((105, 105), (205, 205));
+            ui.Visible = world.Visible = false;
+        }, () => hidden = Pixels((105, 105), (205, 205)));
         UiSystem.Instance!.RemoveElement(ui);
 
         Assert.Equal(new[] { White, White }, shown);
