@@ -18,6 +18,7 @@ public class Animation : Component
     public float FrameTime { get; set; } = 0.1f;
 
     public bool Loop { get; set; } = true;
+    private bool _paused;
     
     
     public float TotalFrames =>
@@ -29,7 +30,7 @@ public class Animation : Component
 
     public override void Update(float deltaTime)
     {
-        if (Spritesheet == null || !Spritesheet.IsAnimation) return;
+        if (Spritesheet == null || !Spritesheet.IsAnimation || _paused) return;
 
         FrameTimer += deltaTime;
         // At most one frame advances per update, so a long deltaTime leaves the excess in
@@ -66,13 +67,13 @@ public class Animation : Component
 
     public void Pause()
     {
-
+        _paused = true;
         FrameTimer = 0f;
     }
 
     public void Resume()
     {
-
+        _paused = false;
         FrameTimer = 0f;
     }
 

@@ -41,7 +41,7 @@ public class SpriteAnimationComponent : Component
             
 
             
-            Sprite s = Spritesheet.GetSpriteAt(currentCol, currentRow);
+            Sprite s = Spritesheet.GetSpriteAt(currentCol + Spritesheet.ColumnStart, currentRow + Spritesheet.RowStart);
             if (s != null)
             {
                 Position = s.Position;

@@ -73,9 +73,10 @@ public class Spritesheet
         if (actualCol >= Columns || actualRow >= Rows || actualCol < 0 || actualRow < 0)
             return null;
 
-        // The second constructor argument is the cell's pixel offset: column 2 at 32 wide gives X
-        // 64.
-        var sprite = new Sprite(Texture, new Vector2((actualCol + ColumnStart) * CellSizeX, (actualRow + RowStart) * CellSizeY));
+        // The sprite's Size is the cell's size and its Position the cell's pixel offset: column 2
+        // at 32 wide gives X 64.
+        var sprite = new Sprite(Texture, new Vector2(CellSizeX, CellSizeY));
+        sprite.Position = new Vector2((actualCol + ColumnStart) * CellSizeX, (actualRow + RowStart) * CellSizeY);
         sprite.Texture = Texture;
         return sprite;
     }
@@ -85,14 +86,14 @@ public class Spritesheet
     /// </summary>
     public Sprite? GetSpriteAt(int index)
     {
-        // The index counts across the animation window row by row, then is passed on as a column
-        // and row.
+        // The index counts across the animation window row by row, then is passed on as an
+        // absolute column and row.
         if (index < 0 || index >= AnimationColumns * AnimationRows)
             return null;
 
         int row = index / AnimationColumns;
         int col = index % AnimationColumns;
-        return GetSpriteAt(col, row);
+        return GetSpriteAt(col + ColumnStart, row + RowStart);
     }
 
     

@@ -116,8 +116,9 @@ public class Texture2D : IDisposable
     /// </summary>
     public Sprite? GetSprite(int index)
     {
-        // The bound and grid both use Width, so a 64 by 32 texture allows indices up to 4095.
-        if (index < 0 || index >= Width * Width)
+        // The bound is the grid's Width times Height places, so a 64 by 32 texture allows indices
+        // up to 2047.
+        if (index < 0 || index >= Width * Height)
         {
             return null;
         }
@@ -130,11 +131,11 @@ public class Texture2D : IDisposable
 
     public void Dispose()
     {
-        // Handle 0 is skipped; deleting leaves Handle unchanged, so the texture object is gone
-        // while Handle still holds its old value.
+        // Handle 0 is skipped; deleting sets Handle to 0, so a second Dispose deletes nothing.
         if (Handle > 0)
         {
             GL.DeleteTexture(Handle);
+            Handle = 0;
         }
     }
 }
