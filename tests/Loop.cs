@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Engine;
 using Xunit;
 
 // Each test owns the one window and GL context of its thread, so tests run one at a time.
