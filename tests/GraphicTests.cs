@@ -13,16 +13,10 @@ namespace Engine.Tests;
 /// </summary>
 public class GraphicTests
 {
-    private static Core NewCore()
-    {
-        Directory.SetCurrentDirectory(System.AppContext.BaseDirectory);
-        return new Core(800, 600, "Test");
-    }
-
     [Fact]
     public void TexturesLoadFromAssetFoldersAndFreeTheirHandleOnce()
     {
-        using var core = NewCore();
+        using var core = Loop.NewCore();
         var sheet = new Texture2D("sheet.png");
         var wide = new Texture2D("ui/wide.png");
 
@@ -45,7 +39,7 @@ public class GraphicTests
     [Fact]
     public void SpritesheetCellsFollowTheAnimationWindow()
     {
-        using var core = NewCore();
+        using var core = Loop.NewCore();
         var sheet = new Spritesheet(new Texture2D("sheet.png"), 4, 2, 2, 1, 2, 1);
         var cell = sheet.GetSpriteAt(0)!;
 
@@ -65,7 +59,7 @@ public class GraphicTests
     [InlineData(false, new[] { 1, 2, 3, 3, 3 })]
     public void AnimationAdvancesPerFrameTimeAndHoldsWhilePaused(bool loop, int[] frames)
     {
-        using var core = NewCore();
+        using var core = Loop.NewCore();
         var animation = new Animation
         {
             Spritesheet = new Spritesheet(new Texture2D("sheet.png"), 4, 2, 0, 0, 2, 2) { IsAnimation = true },
@@ -93,7 +87,7 @@ public class GraphicTests
     [InlineData(2, 0.125f)]
     public void SpriteAnimationComponentTakesTheCellOfTheCurrentFrame(float speed, float seconds)
     {
-        using var core = NewCore();
+        using var core = Loop.NewCore();
         var component = new SpriteAnimationComponent
         {
             Spritesheet = new Spritesheet(new Texture2D("sheet.png"), 4, 2, 1, 1, 3, 1),

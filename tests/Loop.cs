@@ -19,8 +19,7 @@ internal static class Loop
     /// </summary>
     public static Core Run(int updates, Action<Core>? setup = null, Action<int, double>? onUpdate = null)
     {
-        Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-        var core = new Core(800, 600, "Test");
+        var core = NewCore();
         setup?.Invoke(core);
         int count = 0;
         core.UpdateFrame += (_, e) =>
@@ -33,6 +32,15 @@ internal static class Loop
         core.Run(60.0);
         core.Dispose();
         return core;
+    }
+
+    /// <summary>
+    /// Makes the Core, and with it the GL context, in the test output folder that holds Assets.
+    /// </summary>
+    public static Core NewCore()
+    {
+        Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+        return new Core(800, 600, "Test");
     }
 
     /// <summary>
