@@ -47,10 +47,10 @@ namespace Engine.GUI.Objects
             // Position and size are truncated to whole pixels, so fractional values shrink the
             // clip area toward the origin.
             Rectangle scissor = new Rectangle((int)Position.X, (int)Position.Y, (int)Size.X, (int)Size.Y);
+            GL.Enable(EnableCap.ScissorTest);
             // GL's scissor origin is the window's bottom-left, while Position is measured from the
             // top, so Y is flipped. Example: window height 600, Y 100, height 50 gives a scissor Y
             // of 450.
-            GL.Enable(EnableCap.ScissorTest);
             GL.Scissor(scissor.X, Core.Instance.WindowHeight - scissor.Y - scissor.Height, scissor.Width, scissor.Height);
             GL.ColorMask(true, true, true, true);
             if (BorderImage != null)
