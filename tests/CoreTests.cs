@@ -27,10 +27,13 @@ public class CoreTests
         var ups = new List<Key>();
         var mouse = new List<string>();
         var held = new List<bool>();
-        int unregisteredCalls = 0;
+        int unregisteredCalls = 0, onceCalls = 0;
         System.Action<Key> unregistered = _ => unregisteredCalls++;
+        System.Action<Key> once = null!;
+        once = _ => { onceCalls++; Input.UnregisterOnKeyDown(once); };
         Input.RegisterOnKeyDown(unregistered);
         Input.UnregisterOnKeyDown(unregistered);
+        Input.RegisterOnKeyDown(once);
         Input.RegisterOnKeyDown(downs.Add);
         Input.RegisterOnKeyUp(ups.Add);
         Input.RegisterOnMouseDown(b => mouse.Add("down " + b));
@@ -53,7 +56,7 @@ public class CoreTests
         Assert.Equal(new[] { Key.A, Key.ShiftLeft }, ups);
         Assert.Equal(new[] { "down Left", "up Left" }, mouse);
         Assert.Equal(new[] { true, true }, held);
-        Assert.Equal(0, unregisteredCalls);
+        Assert.Equal((0, 1), (unregisteredCalls, onceCalls));
     }
 
     [Fact]
@@ -61,21 +64,23 @@ public class CoreTests
     {
         var target = new GameObject("Target", Vector2.Zero, new Vector2(16, 16));
         var camera = new Camera("Camera", Vector2.Zero, new Vector2(800, 600)).Follow(target);
-        var xs = new List<float>();
+        var seen = new List<(float X, double Time)>();
         var core = Loop.Run(6, setup: c =>
         {
             c.Workspace.Add(target);
             c.Workspace.Add(camera);
-        }, onUpdate: (n, _) =>
+        }, onUpdate: (n, time) =>
         {
             if (n == 1) target.Position = new Vector2(100, 0);
-            if (n > 1) xs.Add(camera.Position.X);
+            if (n > 1) seen.Add((camera.Position.X, time));
         });
 
+        // Each update covers FollowSpeed times its frame time of the gap, once.
         Assert.Same(camera, core.Workspace.MainCamera);
-        for (int i = 1; i < xs.Count; i++)
+        for (int i = 1; i < seen.Count; i++)
         {
-            Assert.InRange(xs[i], xs[i - 1] + 0.01f, 100f);
+            var (x, time) = seen[i - 1];
+            Assert.Equal(x + (100 - x) * 5 * (float)time, seen[i].X, 3);
         }
     }
 

@@ -59,7 +59,8 @@ public class Core : GameWindow
         Input.Update();
         base.OnUpdateFrame(e);
 
-        if (Workspace?.MainCamera != null)
+        // A main camera among the objects is updated by Workspace.Update, so only once per update.
+        if (Workspace?.MainCamera != null && !Workspace.GameObjects.Contains(Workspace.MainCamera))
         {
             Workspace.MainCamera.Update((float)e.Time);
         }

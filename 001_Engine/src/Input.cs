@@ -30,18 +30,18 @@ public static class Input
         _currentKeyboard = Keyboard.GetState();
 
         // Trigger handlers based on edge detection; aliased names share a value, so each value is
-        // visited once.
+        // visited once. Handlers run over a copy of their list, so one may unregister itself.
         foreach (var key in Enum.GetValues<Key>().Distinct())
         {
             // Down fires only on the poll where the key changes from up to down, so a held key
             // raises one event.
             if (_currentKeyboard.IsKeyDown(key) && !_previousKeyboard.IsKeyDown(key))
             {
-                foreach (var handler in _onKeyDownHandlers) handler(key);
+                foreach (var handler in _onKeyDownHandlers.ToList()) handler(key);
             }
             if (!_currentKeyboard.IsKeyDown(key) && _previousKeyboard.IsKeyDown(key))
             {
-                foreach (var handler in _onKeyUpHandlers) handler(key);
+                foreach (var handler in _onKeyUpHandlers.ToList()) handler(key);
             }
         }
         
@@ -53,8 +53,8 @@ public static class Input
         {
             var buttonDown = _currentMouse.IsButtonDown(button);
             var previousButtonDown = _previousMouse.IsButtonDown(button);
-            if (buttonDown && !previousButtonDown) foreach (var handler in _onMouseDownHandlers) handler(button);
-            if (_currentMouse.IsButtonUp(button) && previousButtonDown) foreach (var handler in _onMouseUpHandlers) handler(button);
+            if (buttonDown && !previousButtonDown) foreach (var handler in _onMouseDownHandlers.ToList()) handler(button);
+            if (_currentMouse.IsButtonUp(button) && previousButtonDown) foreach (var handler in _onMouseUpHandlers.ToList()) handler(button);
         }
         
         
