@@ -33,20 +33,26 @@ public class CollisionTests
     }
 
     [Fact]
-    public void RunningCoreSeparatesOverlappingBoxes()
+    public void RunningCoreSeparatesOverlappingBoxesAndReportsEnterAndExitOnce()
     {
         var a = new Body(0, 0).Box();
         var b = new Body(5, 0).Box();
-        Loop.Run(3, setup: core =>
+        var positions = new List<Vector2>();
+        Loop.Run(5, setup: core =>
         {
             core.Workspace.Add(a);
             core.Workspace.Add(b);
+        }, onUpdate: (n, _) =>
+        {
+            if (n != 3) return;
+            positions.Add(a.Position);
+            positions.Add(b.Position);
+            b.Position = new Vector2(100, 0);
         });
 
-        Assert.Equal(new Vector2(-2.5f, 0), a.Position);
-        Assert.Equal(new Vector2(7.5f, 0), b.Position);
-        Assert.Equal(new[] { "enter 7.5", "exit" }, a.Calls.GetRange(a.Calls.Count - 2, 2));
-        Assert.Contains("enter -2.5", b.Calls);
+        Assert.Equal(new[] { new Vector2(-2.5f, 0), new Vector2(7.5f, 0) }, positions);
+        Assert.Equal(new[] { "enter 5", "exit" }, a.Calls);
+        Assert.Equal(new[] { "enter 0", "exit" }, b.Calls);
     }
 
     [Theory]
@@ -93,8 +99,8 @@ public class CollisionTests
         Update(solid, passing, ghost, other, shapeless, third);
 
         Assert.Equal((0f, 5f), (passing.Position.X, solid.Position.X));
-        Assert.Equal(new[] { "enter 5", "exit" }, passing.Calls);
-        Assert.Equal(new[] { "enter 0", "exit" }, solid.Calls);
+        Assert.Equal(new[] { "enter 5" }, passing.Calls);
+        Assert.Equal(new[] { "enter 0" }, solid.Calls);
         Assert.Equal((100f, 105f, 200f, 205f), (ghost.Position.X, other.Position.X, shapeless.Position.X, third.Position.X));
         Assert.Empty(ghost.Calls);
         Assert.Empty(other.Calls);
@@ -112,7 +118,7 @@ public class CollisionTests
         workspace.Add(b);
         workspace.Update(1 / 60f);
 
-        Assert.Equal(new[] { "enter 5", "exit" }, a.Calls);
+        Assert.Equal(new[] { "enter 5" }, a.Calls);
         Assert.Equal(-2.5f, a.Position.X);
     }
 

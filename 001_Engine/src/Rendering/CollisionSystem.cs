@@ -6,17 +6,19 @@ using OpenTK;
 namespace Engine.Rendering;
 
 /// <summary>
-/// Detects overlapping pairs among a snapshot of objects taken at construction and pushes them
+/// Detects overlapping pairs among a snapshot of objects taken at each Update and pushes them
 /// apart.
 /// </summary>
 public class CollisionSystem
 {
-    private readonly List<GameObject> _objects;
+    private readonly IEnumerable<GameObject> _objects;
+    // Pairs that overlapped on the last Update, so enter and exit are raised only on changes.
+    private HashSet<(GameObject, GameObject)> _contacts = new();
 
     public CollisionSystem(IEnumerable<GameObject> objects)
     {
-        // The list is copied, so objects added to the source afterwards are not checked.
-        _objects = objects.ToList();
+        // The source is kept, so objects added to it afterwards are checked from the next Update.
+        _objects = objects;
     }
 
     public void Update()
@@ -45,16 +47,24 @@ public class CollisionSystem
         // were found this pass.
         foreach (var (a, b) in collisions)
         {
-            // Enter and exit are both raised on the same frame for every overlapping pair, in this
-            // order.
-            a.OnCollisionEnter(b);
-            b.OnCollisionEnter(a);
-            a.OnCollisionExit(b);
-            b.OnCollisionExit(a);
+            // Enter is raised on the Update where the pair starts to overlap.
+            if (!_contacts.Contains((a, b)))
+            {
+                a.OnCollisionEnter(b);
+                b.OnCollisionEnter(a);
+            }
 
             // A pair with a PassThrough side gets its callbacks but is not pushed apart.
             if (!a.PassThrough && !b.PassThrough) ResolveCollision(a, b);
         }
+
+        // Exit is raised on the first Update where a pair that overlapped no longer does.
+        foreach (var (a, b) in _contacts.Except(collisions))
+        {
+            a.OnCollisionExit(b);
+            b.OnCollisionExit(a);
+        }
+        _contacts = collisions.ToHashSet();
     }
 
     private void ResolveCollision(GameObject a, GameObject b)

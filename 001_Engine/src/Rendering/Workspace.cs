@@ -25,6 +25,7 @@ public class Workspace
     public Workspace(int width, int height)
     {
         World = new World();
+        CollisionSystem = new CollisionSystem(GameObjects);
     }
 
     public void Update(float deltaTime)
@@ -42,8 +43,6 @@ public class Workspace
             gameObject.Update(deltaTime);
         }
 
-        // Made anew from the objects held now, since the system copies its list.
-        CollisionSystem = new CollisionSystem(GameObjects);
         CollisionSystem.Update();
 
     }
