@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using Engine.GUI;
 using Engine.GUI.Objects;
+using Engine.Rendering.Graphic;
 using OpenTK;
 using Xunit;
 
@@ -49,7 +50,7 @@ public class GuiTests
         Assert.Equal(steps.Length, step);
     }
 
-    private const int Red = 0xFF0000, White = 0xFFFFFF, Blue = 0x0000FF, Black = 0;
+    private const int Red = 0xFF0000, Green = 0x28C828, DarkBlue = 0x2828C8, White = 0xFFFFFF, Blue = 0x0000FF, Black = 0;
 
     [Fact]
     public void FramesDrawTheirRectangleUntilRemoved()
@@ -77,23 +78,24 @@ public class GuiTests
     }
 
     [Fact]
-    public void HiddenFrameLeavesTheNextShownFrame()
+    public void ImageFrameShowsItsImageAndHiddenFramesLeaveTheNextShownFrame()
     {
         var ui = new Frame("ui", new Vector2(100, 100), new Vector2(20, 20));
         var world = new Frame("world", new Vector2(200, 200), new Vector2(20, 20));
         int[] shown = [], hidden = [];
         RunSteps(core =>
         {
+            ui.BackgroundImage = new Texture2D("wide.png");
             UiSystem.Instance!.AddElement(ui);
             core.Workspace.Add(world);
         }, () =>
         {
-            shown = Pixels((105, 105), (205, 205));
+            shown = Pixels((100, 100), (119, 119), (99, 100), (120, 100), (205, 205));
             ui.Visible = world.Visible = false;
         }, () => hidden = Pixels((105, 105), (205, 205)));
         UiSystem.Instance!.RemoveElement(ui);
 
-        Assert.Equal(new[] { White, White }, shown);
+        Assert.Equal(new[] { Green, DarkBlue, Black, Black, White }, shown);
         Assert.Equal(new[] { Black, Black }, hidden);
     }
 }

@@ -41,11 +41,14 @@ public class Core : GameWindow
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);
-        // One quad over the whole window, -1..1, that Frame draws inside its scissor rectangle.
+        // One quad over the whole window, -1..1, that Frame draws inside its scissor rectangle,
+        // followed by texture coordinates that put an image's first row at the top.
         GL.BindBuffer(BufferTarget.ArrayBuffer, GL.GenBuffer());
-        GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(8 * sizeof(float)), new float[] { -1, -1, 1, -1, 1, 1, -1, 1 }, BufferUsageHint.StaticDraw);
+        GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(16 * sizeof(float)), new float[] { -1, -1, 1, -1, 1, 1, -1, 1, 0, 1, 1, 1, 1, 0, 0, 0 }, BufferUsageHint.StaticDraw);
         GL.EnableClientState(ArrayCap.VertexArray);
         GL.VertexPointer(2, VertexPointerType.Float, 0, 0);
+        GL.EnableClientState(ArrayCap.TextureCoordArray);
+        GL.TexCoordPointer(2, TexCoordPointerType.Float, 0, 8 * sizeof(float));
         _initialized = true;
         
     }

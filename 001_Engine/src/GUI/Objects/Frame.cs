@@ -56,10 +56,12 @@ namespace Engine.GUI.Objects
             if (BorderImage != null)
             {
                 GL.Color3(Color.White);  // Reset color to white
+                DrawImage(BorderImage, scissor);
             }
             else if (BackgroundImage != null)
             {
                 GL.Color3(Color.White);  // Reset color to white
+                DrawImage(BackgroundImage, scissor);
             }
             else
             {
@@ -70,6 +72,21 @@ namespace Engine.GUI.Objects
             }
             // Disabled again so the next clear covers the whole window.
             GL.Disable(EnableCap.ScissorTest);
+        }
+
+        /// <summary>
+        /// Draws the image stretched over the frame's rectangle, which is the viewport for this
+        /// draw only.
+        /// </summary>
+        private static void DrawImage(Texture2D image, Rectangle area)
+        {
+            GL.Viewport(area.X, Core.Instance.WindowHeight - area.Y - area.Height, area.Width, area.Height);
+            GL.Enable(EnableCap.Texture2D);
+            GL.BindTexture(TextureTarget.Texture2D, image.Handle);
+            GL.DrawArrays(PrimitiveType.Quads, 0, 4);
+            GL.BindTexture(TextureTarget.Texture2D, 0);
+            GL.Disable(EnableCap.Texture2D);
+            GL.Viewport(0, 0, Core.Instance.WindowWidth, Core.Instance.WindowHeight);
         }
 
     }
