@@ -23,7 +23,8 @@ public class GraphicTests
         Assert.Equal(("Assets/Textures/sheet.png", 128, 64), (sheet.FilePath, sheet.Width, sheet.Height));
         Assert.Equal(("Assets/Images/wide.png", 64, 32), (wide.FilePath, wide.Width, wide.Height));
         Assert.Equal(new Vector2(128, 64), new Sprite(sheet).Size);
-        Assert.NotNull(wide.GetSprite(64 * 32 - 1));
+        var pixel = wide.GetSprite(64 * 32 - 1)!;
+        Assert.Equal((new Vector2(63, 31), Vector2.One), (pixel.Position, pixel.Size));
         Assert.Null(wide.GetSprite(64 * 32));
         Assert.Throws<FileNotFoundException>(() => new Texture2D("missing.png"));
 
@@ -50,6 +51,7 @@ public class GraphicTests
         Assert.Null(sheet.GetSpriteAt(2));
         Assert.Null(sheet.GetSpriteAt(1, 1));
         Assert.Null(sheet.GetSpriteAt(2, 0));
+        Assert.Null(new Spritesheet(sheet.Texture, 4, 2, 3, 0, 2, 1).GetSpriteAt(1));
         Assert.True(sheet.IsInBounds(3, 1));
         Assert.False(sheet.IsInBounds(4, 0));
     }

@@ -70,7 +70,7 @@ public class Spritesheet
         if (actualCol >= AnimationColumns || actualRow >= AnimationRows)
             return null;
 
-        if (actualCol >= Columns || actualRow >= Rows || actualCol < 0 || actualRow < 0)
+        if (col >= Columns || row >= Rows || actualCol < 0 || actualRow < 0)
             return null;
 
         // The sprite's Size is the cell's size and its Position the cell's pixel offset: column 2

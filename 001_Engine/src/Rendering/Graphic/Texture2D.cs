@@ -126,7 +126,8 @@ public class Texture2D : IDisposable
         int row = index / Width;
         int col = index % Width;
 
-        return new Sprite(this, new(col * Width, row * Height));
+        // Each place is one pixel: the sprite is one pixel in size, at that pixel's offset.
+        return new Sprite(this, new(1, 1)) { Position = new(col, row) };
     }
 
     public void Dispose()
