@@ -47,8 +47,8 @@ public static class Collision
                 MathHelper.Clamp(cb.Position.Y, rb.Position.Y - rb.Size.Y / 2, rb.Position.Y + rb.Size.Y / 2)
             );
             
-            var dx1 = cb.Position - closest;
-            return dx1.LengthSquared <= cb.Radius * cb.Radius;
+            var dx = cb.Position - closest;
+            return dx.LengthSquared <= cb.Radius * cb.Radius;
         }
 
         

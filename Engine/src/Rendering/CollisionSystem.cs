@@ -117,17 +117,17 @@ public class CollisionSystem
                 b.Position -= offset * 0.5f;
             }
         }
-        else if (a.Hitbox is CircleHitbox ca2 && b.Hitbox is BoxHitbox rb2)
+        else if (a.Hitbox is CircleHitbox circle && b.Hitbox is BoxHitbox box)
         {
             
-            var min = rb2.Position - rb2.Size / 2;
-            var max = rb2.Position + rb2.Size / 2;
+            var min = box.Position - box.Size / 2;
+            var max = box.Position + box.Size / 2;
             var closest = new Vector2(
-                MathHelper.Clamp(ca2.Position.X, min.X, max.X),
-                MathHelper.Clamp(ca2.Position.Y, min.Y, max.Y)
+                MathHelper.Clamp(circle.Position.X, min.X, max.X),
+                MathHelper.Clamp(circle.Position.Y, min.Y, max.Y)
             );
 
-            var diff = ca2.Position - closest;
+            var diff = circle.Position - closest;
             var len = diff.Length;
             if (len > 0)
             {

@@ -41,11 +41,11 @@ public class SpriteAnimationComponent : Component
             
 
             
-            Sprite s = Spritesheet.GetSpriteAt(currentCol + Spritesheet.ColumnStart, currentRow + Spritesheet.RowStart);
-            if (s != null)
+            Sprite sprite = Spritesheet.GetSpriteAt(currentCol + Spritesheet.ColumnStart, currentRow + Spritesheet.RowStart);
+            if (sprite != null)
             {
-                Position = s.Position;
-                Size = s.Size;
+                Position = sprite.Position;
+                Size = sprite.Size;
             }
         }
         
