@@ -16,7 +16,7 @@ class Program
 
         // The object is given a position here that the next line overwrites with the origin.
         var player = new GameObject("Player", new Vector2(23, 3), new Vector2(16, 16));
-        player.Position = new OpenTK.Vector2(0, 0);
+        player.Position = new Vector2(0, 0);
 
         core.Workspace.Add(player);
 

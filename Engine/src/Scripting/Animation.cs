@@ -84,7 +84,6 @@ public class Animation : Component
     {
         if (TotalFrames <= 0) return -1;
         // Clamps so a counter past the end still maps to the last frame.
-        int clampedFrame = (int)MathF.Min(CurrentFrame, TotalFrames - 1);
-        return clampedFrame;
+        return (int)MathF.Min(CurrentFrame, TotalFrames - 1);
     }
 }
